@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class RevMobHandler : MonoBehaviour {
+
+	void Start () {
+	}
+
+	void Update () {
+	}
+}
