@@ -1,7 +1,7 @@
 using UnityEngine;
 using GoogleMobileAds.Api;
 
-public class AdsController : MonoBehaviour
+public class AdsController : MonoBehaviour, FullAdsInterface
 {
     public static bool isHoverBoardActivated = false;
     public static bool isFlyingCarpetActivated = false;
@@ -24,6 +24,7 @@ public class AdsController : MonoBehaviour
 
 	void Start()
 	{
+		FullAdsController.getInstance().SetObserver(this);
 		RequestInterstitial();
 		Application.targetFrameRate = 40;
 		Application.LoadLevel("MenuScene");
@@ -66,6 +67,15 @@ public class AdsController : MonoBehaviour
 
 	public void ShowFullScreenAds()
 	{
+		FullAdsController.getInstance().RequestAndDisplayFullAds(Application.loadedLevel);
+	}
+
+	// The ads scene is loaded additively over the game: it goes once the ad is done
+	private static void CloseAdsScene()
+	{
+		FullScreenAdsRenderer ads = FindObjectOfType(typeof(FullScreenAdsRenderer)) as FullScreenAdsRenderer;
+		if (ads != null)
+			Destroy(ads.transform.root.gameObject);
 	}
 
 	public  void FullAdsReceived()
@@ -74,17 +84,20 @@ public class AdsController : MonoBehaviour
 
 	public  void FullAdsErrorReceived(int Error)
 	{
+		CloseAdsScene();
 	}
 
 	public  void FullAdsSkipped()
 	{
 		GameController.DeathScreen (1.0f);
+		CloseAdsScene();
 		temp = 0;
 	}
 	
 	public void FullAdsClicked()
 	{
 		GameController.DeathScreen (1.0f);
+		CloseAdsScene();
 		temp = 0;
 	}
 		int temp ;

@@ -153,6 +153,12 @@ public class BottlesMenuController : MonoBehaviour
 	}
 	private void BuyBottles(string prod_id)
 	{
+		Billing.Purchase(prod_id, delegate
+		{
+			foreach (BottlesButton button in BottlesButton.Instance.Buttons)
+				if (button.InAppPurchaseId == prod_id)
+					AddBottlesToTotalBottlesCount(button.BottlesCount);
+		});
 	}
 
 

@@ -328,6 +328,8 @@ public class GameController : MonoBehaviour
 
         StatsController.Instance.ReportGameOver();
 
+        AdsController.GetInstance().ShowFullScreenAds();
+
 		#region AdMob
         interstitial.Show();
 		#endregion

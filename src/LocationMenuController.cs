@@ -96,7 +96,7 @@ public class LocationMenuController : MonoBehaviour {
 		{
 			Rect buttonLocation = new Rect(Screen.width/4,Screen.height/3 + 250 * i, Screen.height/3, Screen.height/8);
 			GUI.BeginGroup(buttonLocation);
-			if(GUI.Button(new Rect(0,0,buttonLocation.width,buttonLocation.height), string.Empty, locationStyle[i]) && handleTap && !InputController.Instance.IsTouchHandled)
+			if(GUI.Button(new Rect(0,0,buttonLocation.width,buttonLocation.height), string.Empty, locationStyle[i]) && handleTap && !InputController.Instance.IsTouchHandled && !GetLocked(i))
 			{
 				AudioController.PlayButtonSound();
 				if (i==0) {
@@ -107,6 +107,8 @@ public class LocationMenuController : MonoBehaviour {
 			
 				}
 			}
+			if (GetLocked(i))
+				GUI.DrawTexture(lockedRect, lockTexture);
 			GUI.EndGroup();
 		}
 	}

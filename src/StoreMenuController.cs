@@ -460,6 +460,10 @@ public class StoreButtonInfo : MenuListButton.ButtonInfo
 
         GUIStyle bottlesIconStyle = new GUIStyle() { normal = { background = bottleIcon } };
         GUI.Label(new Rect(0f, 110f, 84f, 80f), string.Empty, bottlesIconStyle);
+        if (AudioController.ButtonSound(getBottlesButtonRect, "Get Gems"))
+        {
+            SelectModeSceneController.Instance.SetUiType(SelectModeSceneController.UIType.BottlesMenu);
+        }
         GUIStyle backStyle = new GUIStyle() { normal = { background = back } };
 
         if (GUI.Button(new Rect(165f, 660f, 150f, 60f), string.Empty, backStyle))
@@ -637,7 +641,7 @@ public class StoreButtonInfo : MenuListButton.ButtonInfo
 
     private void BuyBottles(string prod_id)
     {
-
+        Billing.Purchase(prod_id, delegate { AddBottlesToTotalBottlesCount(UpgradeEverythingBottlesQuantity); });
     }
 
     private static void AddBottlesToTotalBottlesCount(int addBottleCount)

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AvimationControlScript : MonoBehaviour
+{
+    public static int newGameTemp;
+}

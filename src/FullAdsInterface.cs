@@ -1,0 +1,7 @@
+public interface FullAdsInterface
+{
+    void FullAdsReceived();
+    void FullAdsErrorReceived(int error);
+    void FullAdsSkipped();
+    void FullAdsClicked();
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TerrainPart : MonoBehaviour
+{
+    public int IndexNumber
+    {
+        get;
+        set;
+    }
+}
