@@ -80,8 +80,8 @@ public static class Scenes
         stats.buttonBackRect = new Rect(165, 660, 150, 60);
 
         select.storeMenu = MenuScreen("StoreMenu", menuSkin);
-        select.storeMenu.scrollViewRect = new Rect(0, 200, 480, 440);
-        select.storeMenu.scrollHeight = 1300;
+        select.storeMenu.scrollViewRect = new Rect(0, 200, 480, 250);
+        select.storeMenu.scrollHeight = 1420;
         var store = select.storeMenu.gameObject.AddComponent<StoreMenuController>();
         store.magnetTex = Tex("magnet");
         store.doodleDooTex = Tex("doodle-doo");
@@ -100,7 +100,7 @@ public static class Scenes
         store.bannerRect = new Rect(0, 50, 480, 50);
         store.customGUIStyle = Style("store-banner");
         store.labelsRect = new Rect(0, 0, 480, 60);
-        store.labelsTopPadding = 10;
+        store.labelsTopPadding = 140;
         store.labelsBottomPadding = 70;
         store.buttonsPadding = 130;
         store.buttonsInfo = StoreInfo(120);

@@ -144,10 +144,11 @@ namespace UnityEngine
         {
             Rect screen = ToScreen(rect);
             Rect clip = matrix.Apply(Clip);
-            if (Intersect(screen, clip).width <= 0 && clip.width < 1e5f) return new Rect(0, 0, 0, 0);
+            Rect visible = Intersect(screen, clip);
+            if (visible.width <= 0 || visible.height <= 0) return visible;
             Texture shown = texture ?? (style != null ? style.normal.background : null);
             Host.Gui.Add(new Host.GuiEntry { Kind = kind, Rect = screen, Text = text, Texture = shown != null ? shown.name : null });
-            return Intersect(screen, clip);
+            return visible;
         }
 
         private static bool Clicked(Rect visible)
