@@ -27,6 +27,7 @@ public class GameSession
         UIController.isNewGameClicked = false;
         UIController.isMainMenuPauseScreeClicked = false;
         Host.Output = line => { lock (Log) Log.Add(line); };
+        UnityEngine.Random.seed = 7;
         if (seedPrefs != null) seedPrefs();
         Scenes.Register();
         Host.LoadLevel(0);
@@ -77,4 +78,34 @@ public class GameSession
         TapOn(mode);
         Frames(2);
     }
+
+    public static PersonController Person { get { return PersonController.Instance; } }
+    public static float Z { get { return Person.transform.position.z; } }
+    public static int Stripe { get { return Mathf.RoundToInt(Person.transform.position.x / Person.stripeWidth); } }
+
+    // A new game whose road holds only these obstacles, one on each part from ObstaclesController.startAtPart on
+    public void Only(params string[] names)
+    {
+        foreach (Obstacle obstacle in HidrancesProperties.Instance.obstacles)
+            obstacle.Frequency = names.Contains(obstacle.name) ? 1f / names.Length : 0f;
+        GameController.Instance.Reset(2);
+        WaitFor(() => Z > 0);
+    }
+
+    public static Obstacle[] Ahead(string name)
+    {
+        return TerrainController.Instance.Parts.SelectMany(part => part.transform.Cast<Transform>().Select(t => t.GetComponent<Obstacle>()))
+            .Where(o => o != null)
+            .Where(o => o.name == name + "(Clone)" && o.gameObject.activeInHierarchy && o.transform.position.z > Z)
+            .OrderBy(o => o.transform.position.z).ToArray();
+    }
+
+    // Moves the runner to a stripe by swipes
+    public void GoTo(int stripe)
+    {
+        while (Stripe != stripe) Swipe(stripe < Stripe ? "left" : "right");
+    }
+
+    public void RunTo(float z) { WaitFor(() => Z >= z, 2000); }
+    public bool Dead { get { return UIController.Instance.CurrentType == UIController.UIType.DeathScreen; } }
 }
