@@ -255,6 +255,8 @@ public class GameController : MonoBehaviour
 
     public void Reset(int level)
     {
+        // A death screen still waiting (an ad dismissed on the death screen) must not end the new game
+        StopAllCoroutines();
         Unpause();
 
         if (level == 1)

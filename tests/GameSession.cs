@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -104,6 +105,26 @@ public class GameSession
     public void GoTo(int stripe)
     {
         while (Stripe != stripe) Swipe(stripe < Stripe ? "left" : "right");
+    }
+
+    // The server stand-in on a free port of this machine
+    public static WebApplication StartServer()
+    {
+        WebApplication server = ServerProgram.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
+        server.StartAsync().Wait();
+        return server;
+    }
+
+    public int Crashes { get { lock (Log) return Log.Count(line => line.StartsWith("log: crash")); } }
+
+    // Runs up to the next obstacle of that name in the runner's stripe, swipes just before it and runs past it
+    public void Pass(string name, string swipe = null)
+    {
+        Obstacle next = Ahead(name).First(o => o.Width == Obstacle.ObstacleWidth.AllStripes || Mathf.RoundToInt(o.transform.localPosition.x / Person.stripeWidth) == Stripe);
+        float z = next.transform.position.z;
+        RunTo(z - 5);
+        if (swipe != null) Swipe(swipe);
+        RunTo(z + 1);
     }
 
     public void RunTo(float z) { WaitFor(() => Z >= z, 2000); }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -217,5 +218,130 @@ public class JobTests
         Assert.Equal(Building.BuildingType.Active, seen[0]);
         Assert.NotEqual(Building.BuildingType.Active, seen[1]);
         Assert.Equal(Building.BuildingType.Active, seen[2]);
+    }
+}
+
+public class ServiceJobTests
+{
+    private class Board : ScoreManager.ScoreManagerInterface
+    {
+        public int? Result;
+        public ArrayList Scores;
+        public string Position, Total;
+
+        public void LBResponseReceived(int result, ArrayList scores, string position, string total, string userScore)
+        {
+            Result = result; Scores = scores; Position = position; Total = total;
+        }
+    }
+
+    private static void Dies(GameSession game)
+    {
+        game.StartRun();
+        game.Only("Barrier");
+        Assert.True(game.WaitFor(() => game.Dead, 2000));
+    }
+
+    [Fact]
+    public void AchievementsAreReachedInPlayAndRetriedAtStart()
+    {
+        string retried = AchievementsController.UnlockStolenCapeId;
+        var game = new GameSession(() => PlayerPrefs.SetInt(AchievementsController.IsAchievedPrefix + retried, 1));
+        game.StartRun();
+        Assert.True(game.Logged("Failed to report progress"));
+        Assert.Equal(0, PlayerPrefs.GetInt(AchievementsController.IsReportedPrefix + retried, -1));
+
+        game.Only();
+        game.RunTo(500);
+        GameController.Instance.GameOver();
+        Assert.Equal(1, PlayerPrefs.GetInt(AchievementsController.IsAchievedPrefix + AchievementsController.FlyDragonFor500MetersId));
+        Assert.Equal(0, PlayerPrefs.GetInt(AchievementsController.IsAchievedPrefix + AchievementsController.Fly1000MetersId));
+    }
+
+    [Fact]
+    public void LeaderboardGetsTheRecordPostedAtGameOver()
+    {
+        var server = GameSession.StartServer();
+        try
+        {
+            var game = new GameSession(() => PlayerPrefs.SetString("UserName", "Asha"), server.Urls.First());
+            Dies(game);
+            var board = new Board();
+            ScoreManager.getInstance().StartCoroutine(ScoreManager.getInstance().GetLeaderBoardScores(2, board));
+            Assert.True(game.WaitFor(() => board.Result != null));
+
+            Assert.Equal(0, board.Result);
+            var item = (ScoreManager.ScoreItem)board.Scores[0];
+            Assert.Equal("Asha", item.name);
+            Assert.Equal(StatsController.Instance.HighestScore.ToString(), item.score);
+            Assert.Equal("1", board.Position);
+            Assert.Equal("1", board.Total);
+        }
+        finally { server.StopAsync().Wait(); }
+    }
+
+    [Fact]
+    public void FullScreenAdShowsTheImageOrTheGifAndEndsInTheDeathScreen()
+    {
+        var server = GameSession.StartServer();
+        try
+        {
+            var game = new GameSession(null, server.Urls.First());
+            Dies(game);
+            Assert.Equal(320, Host.Find<AdsImage>().guiTexture.texture.width);
+            game.Tap(240, 400);
+            Assert.True(game.Logged("open URL: http://www.adserver.example/click?ad=1-blank.png"));
+            game.Frames(1);
+            Assert.Null(Host.Find<AdsImage>());
+
+            game.TapOn("restart");
+            game.Only("Barrier");
+            Assert.True(game.WaitFor(() => game.Logged("gif loaded"), 2000));
+            game.Key(KeyCode.Escape);
+            Assert.Null(Host.Find<AdsImage>());
+            Assert.True(game.WaitFor(() => game.Dead));
+        }
+        finally { server.StopAsync().Wait(); }
+    }
+
+    [Fact]
+    public void BannerShowsAnAdThatOpensItsLinkAndIsRefreshed()
+    {
+        var server = GameSession.StartServer();
+        try
+        {
+            var game = new GameSession(null, server.Urls.First());
+            var banner = Host.Find<BannerAdsController>().guiTexture;
+            Assert.True(game.WaitFor(() => banner.texture != null));
+            game.Tap(240, 750);
+            Assert.True(game.Logged("open URL: http://www.adserver.example/click?ad=1-blank.png"));
+            Assert.Null(banner.texture);
+
+            game.Frames(61, 1f);
+            Assert.True(game.WaitFor(() => game.Logged("gif loaded")));
+        }
+        finally { server.StopAsync().Wait(); }
+    }
+
+    [Fact]
+    public void InterstitialShowsAtGameOverAndItsOpeningBringsTheDeathScreen()
+    {
+        var game = new GameSession();
+        game.StartRun();
+        game.Frames(50);
+        GameController.Instance.interstitial.Show();
+        Assert.True(game.Logged("interstitial shows"));
+        Assert.True(game.WaitFor(() => game.Dead, 100));
+    }
+
+    [Fact]
+    public void MusicFollowsTheModeAndSoundsTakeTheSavedVolumes()
+    {
+        var game = new GameSession(() => { PlayerPrefs.SetFloat("AudioVolume", 0.5f); PlayerPrefs.SetFloat("MusicVolume", 0.3f); });
+        game.StartRun();
+        Assert.Contains("music-normal volume 1 pitch 1", Host.TakeSounds());
+        game.TapOn("pause");
+        Assert.Contains("button volume 0.5 pitch 1", Host.TakeSounds());
+        Assert.Equal(0.3f, Host.Find<AudioController>().GetComponents<AudioSource>()[0].volume);
     }
 }
