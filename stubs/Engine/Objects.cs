@@ -62,7 +62,7 @@ namespace UnityEngine
             var map = new Dictionary<object, object>();
             GameObject clone = CloneTree(source, null, map);
             foreach (var pair in map.ToList())
-                if (pair.Key is Component) CopyFields((Component)pair.Key, (Component)pair.Value, map);
+                if (pair.Key is Component && !(pair.Key is Transform)) CopyFields((Component)pair.Key, (Component)pair.Value, map);
             clone.name = source.name + "(Clone)";
             Host.Activate(clone);
             return original is GameObject ? (Object)clone : (Object)map[original];
@@ -95,7 +95,7 @@ namespace UnityEngine
         private static void CopyFields(Component from, Component to, Dictionary<object, object> map)
         {
             bool engine = from.GetType().Assembly == typeof(Object).Assembly;
-            for (Type t = from.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (engine || Serialization.IsSerialized(f))
                         f.SetValue(to, engine ? Remap(f.GetValue(from), map) : DeepCopy(f.GetValue(from), map));
