@@ -40,14 +40,20 @@ public class GameSession
         for (int i = 0; i != count; i++) Host.Frame(deltaTime);
     }
 
-    // Runs frames until the condition holds, giving requests real time to finish
     public bool WaitFor(Func<bool> condition, int frames = 400)
     {
-        for (int i = 0; i != frames; i++)
+        for (int i = 0; i != frames && !condition(); i++) Host.Frame(0.025f);
+        return condition();
+    }
+
+    // Runs frames until the condition holds, giving requests and the clock up to 10 s of real time
+    public bool WaitInRealTime(Func<bool> condition)
+    {
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition() && watch.ElapsedMilliseconds < 10000)
         {
-            if (condition()) return true;
             Host.Frame(0.025f);
-            Thread.Sleep(2);
+            Thread.Sleep(10);
         }
         return condition();
     }

@@ -177,7 +177,7 @@ public class JobTests
 
         game.TapOn("resume");
         Assert.True(game.Shows("pause"));
-        Assert.True(game.WaitFor(() => GameSession.Z > z, 3000));
+        Assert.True(game.WaitInRealTime(() => GameSession.Z > z));
 
         game.TapOn("pause");
         game.TapOn("new-game");
@@ -268,7 +268,7 @@ public class ServiceJobTests
             Dies(game);
             var board = new Board();
             ScoreManager.getInstance().StartCoroutine(ScoreManager.getInstance().GetLeaderBoardScores(2, board));
-            Assert.True(game.WaitFor(() => board.Result != null));
+            Assert.True(game.WaitInRealTime(() => board.Result != null));
 
             Assert.Equal(0, board.Result);
             var item = (ScoreManager.ScoreItem)board.Scores[0];
@@ -288,6 +288,7 @@ public class ServiceJobTests
         {
             var game = new GameSession(null, server.Urls.First());
             Dies(game);
+            Assert.True(game.WaitInRealTime(() => Host.Find<AdsImage>().guiTexture.texture != null));
             Assert.Equal(320, Host.Find<AdsImage>().guiTexture.texture.width);
             game.Tap(240, 400);
             Assert.True(game.Logged("open URL: http://www.adserver.example/click?ad=1-blank.png"));
@@ -296,7 +297,7 @@ public class ServiceJobTests
 
             game.TapOn("restart");
             game.Only("Barrier");
-            Assert.True(game.WaitFor(() => game.Logged("gif loaded"), 2000));
+            Assert.True(game.WaitInRealTime(() => game.Logged("gif loaded")));
             game.Key(KeyCode.Escape);
             Assert.Null(Host.Find<AdsImage>());
             Assert.True(game.WaitFor(() => game.Dead));
@@ -312,13 +313,13 @@ public class ServiceJobTests
         {
             var game = new GameSession(null, server.Urls.First());
             var banner = Host.Find<BannerAdsController>().guiTexture;
-            Assert.True(game.WaitFor(() => banner.texture != null));
+            Assert.True(game.WaitInRealTime(() => banner.texture != null));
             game.Tap(240, 750);
             Assert.True(game.Logged("open URL: http://www.adserver.example/click?ad=1-blank.png"));
             Assert.Null(banner.texture);
 
             game.Frames(61, 1f);
-            Assert.True(game.WaitFor(() => game.Logged("gif loaded")));
+            Assert.True(game.WaitInRealTime(() => game.Logged("gif loaded")));
         }
         finally { server.StopAsync().Wait(); }
     }

@@ -175,12 +175,12 @@ public class ServerRuleTests
         game.StartRun();
         game.Only("Barrier");
         Assert.True(game.WaitFor(() => game.Dead, 2000));
+        Assert.True(game.WaitInRealTime(() => FullAdsController.getInstance()._state == FullAdsController.State.EIdle));
         Assert.Null(Host.Find<AdsImage>());
-        Assert.Equal(FullAdsController.State.EIdle, FullAdsController.getInstance()._state);
 
         var board = new Board();
         ScoreManager.getInstance().StartCoroutine(ScoreManager.getInstance().GetLeaderBoardScores(2, board));
-        Assert.True(game.WaitFor(() => board.Result != null));
+        Assert.True(game.WaitInRealTime(() => board.Result != null));
         Assert.Equal(-1, board.Result);
 
         game.TapOn("restart");
@@ -200,7 +200,7 @@ public class ServerRuleTests
             game.StartRun();
             game.Only("Barrier");
             Assert.True(game.WaitFor(() => game.Logged("Position"), 2000));
-            Assert.True(game.WaitFor(() => FullAdsController.getInstance()._state == FullAdsController.State.EIdle));
+            Assert.True(game.WaitInRealTime(() => FullAdsController.getInstance()._state == FullAdsController.State.EIdle));
             Assert.Null(Host.Find<AdsImage>());
             Assert.Null(FullAdsController.getInstance().imageURL);
         }

@@ -371,6 +371,7 @@ namespace UnityEngine
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingFor;
         internal float resumeAt;
+        internal int yieldFrame;
         internal bool done;
     }
 
