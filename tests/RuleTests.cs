@@ -111,7 +111,7 @@ public class RunRuleTests
         game.Only("DoodleDoo", "Barrier");
         game.WaitFor(() => GameSession.Person.IsWormHole, 2000);
         Assert.True(GameSession.Person.IsFlyMode);
-        Assert.Equal("Rooster(Clone)", GameSession.Person.Character.Find("Holder").GetChild(0).name);
+        Assert.Equal("Rooster(Clone)", GameSession.Person.Character.Find("Holder").Cast<Transform>().First().name);
         Assert.Equal(1, PlayerPrefs.GetInt("CollectedWormHole"));
         int crashes = game.Crashes;
         game.Frames(100);
@@ -121,7 +121,7 @@ public class RunRuleTests
         Assert.True(game.WaitFor(() => !GameSession.Person.IsWormHole, 400));
         Assert.False(GameSession.Person.IsFlyMode);
         game.Frames(1);
-        Assert.Equal("UFOFromPluto(Clone)", GameSession.Person.Character.Find("Holder").GetChild(0).name);
+        Assert.Equal("UFOFromPluto(Clone)", GameSession.Person.Character.Find("Holder").Cast<Transform>().First().name);
     }
 
     [Fact]

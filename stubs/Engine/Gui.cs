@@ -75,7 +75,6 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
         public RectOffset padding = new RectOffset();
         public float fixedWidth, fixedHeight;
-        public bool wordWrap, richText = true;
 
         public GUIStyle() { }
 
@@ -94,20 +93,9 @@ namespace UnityEngine
     public class GUISkin : Object
     {
         public Font font;
-        public GUIStyle box = new GUIStyle(), label = new GUIStyle(), button = new GUIStyle(),
-            horizontalSlider = new GUIStyle(), horizontalSliderThumb = new GUIStyle(), verticalScrollbar = new GUIStyle();
-        public GUIStyle[] customStyles = new GUIStyle[0];
+        public GUIStyle button = new GUIStyle(), horizontalSliderThumb = new GUIStyle(), verticalScrollbar = new GUIStyle();
 
-        public GUIStyle GetStyle(string styleName)
-        {
-            switch (styleName.ToLowerInvariant())
-            {
-                case "box": return box;
-                case "label": return label;
-                case "button": return button;
-                default: return GUIStyle.none;
-            }
-        }
+        public GUIStyle GetStyle(string styleName) { return styleName == "button" ? button : GUIStyle.none; }
     }
 
     public static class GUI
@@ -165,9 +153,7 @@ namespace UnityEngine
 
         public static void Label(Rect rect, string text) { Record("Label", rect, text, null, null); }
         public static void Label(Rect rect, string text, GUIStyle style) { Record("Label", rect, text, null, style); }
-        public static void Label(Rect rect, Texture image) { Record("Label", rect, null, image, null); }
         public static void DrawTexture(Rect rect, Texture image) { Record("Texture", rect, null, image, null); }
-        public static void Box(Rect rect, string text) { Record("Box", rect, text, null, skin.box); }
 
         public static float HorizontalSlider(Rect rect, float value, float left, float right)
         {
@@ -233,12 +219,10 @@ namespace UnityEngine
     public class Renderer : Behaviour
     {
         public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public Bounds bounds;
     }
 
-    public class MeshRenderer : Renderer { }
-    public class Camera : Behaviour { public float fieldOfView = 60; }
+    public class Camera : Behaviour { }
     public class AudioListener : Behaviour { }
 
     public class AudioSource : Behaviour
@@ -246,16 +230,14 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1, pitch = 1, minDistance = 1, maxDistance = 500;
         public bool loop, playOnAwake = true;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = clip != null;
             if (clip == null) return;
             Host.Sounds.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} volume {1:0.##} pitch {2:0.##}",
                 clip.name, volume, pitch));
         }
 
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
     }
 }

@@ -26,7 +26,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override string ToString() { return name; }
 
         public static void Destroy(Object obj) { if (!(obj is null)) Host.destroyQueue.Add(obj); }
@@ -228,14 +227,9 @@ namespace UnityEngine
         public T GetComponent<T>() where T : class { return GetComponent(typeof(T)) as T; }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public T[] GetComponents<T>() where T : class { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-        public T GetComponentInChildren<T>() where T : class
-        {
-            return transform.Subtree().Select(t => t.gameObject.GetComponent<T>()).FirstOrDefault(c => c != null);
-        }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
     }
 
     public class Component : Object
@@ -246,11 +240,9 @@ namespace UnityEngine
         public Transform transform { get { return owner.transform; } }
         public Renderer renderer { get { return owner.renderer; } }
         public GUITexture guiTexture { get { return owner.guiTexture; } }
-        public GUIText guiText { get { return owner.guiText; } }
         public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -276,7 +268,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
         public void StopAllCoroutines() { Host.coroutines.RemoveAll(c => c.owner == this); }
         public static void print(object message) { Debug.Log(message); }
-        public void Invoke(string method, float delay) { StartCoroutine(Host.Delayed(this, method, delay)); }
     }
 
     public sealed class Transform : Component, IEnumerable
@@ -305,8 +296,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count(c => !c.destroyed); } }
-        public Transform GetChild(int index) { return children.Where(c => !c.destroyed).ElementAt(index); }
         public IEnumerator GetEnumerator() { return children.Where(c => !c.destroyed).ToList().GetEnumerator(); }
 
         internal IEnumerable<Transform> Subtree()
@@ -348,8 +337,6 @@ namespace UnityEngine
             if (space == Space.Self) Rotate(new Vector3(x, y, z));
             else rotation = Quaternion.Euler(x, y, z) * rotation;
         }
-
-        public void Translate(Vector3 v) { localPosition += v; }
 
         public Transform Find(string path)
         {

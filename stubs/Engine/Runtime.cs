@@ -9,9 +9,9 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, Space, Return, Q, H, S, A, D, W }
+    public enum KeyCode { None, Escape, Q, H, S }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, LinuxPlayer }
 
     public static class Time
     {
@@ -54,7 +54,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Host.Output("log: " + message); }
         public static void LogError(object message) { Host.Output("error: " + message); }
-        public static void LogWarning(object message) { Host.Output("warning: " + message); }
         public static void Break() { }
     }
 
@@ -101,7 +100,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
 
         // Forget what is in memory, so that the next read takes the file again (a new start of the game).
@@ -129,7 +127,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public TouchPhase phase;
         public Vector2 position;
         public Vector2 deltaPosition;
@@ -142,7 +139,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return current.Length; } }
         public static Touch[] touches { get { return current.ToArray(); } }
-        public static Touch GetTouch(int index) { return current[index]; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
         internal static void SetTouch(TouchPhase phase, Vector2 position, Vector2 delta)

@@ -25,9 +25,7 @@ namespace GoogleMobileAds.Api
         private bool loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdClosed;
 
         public InterstitialAd(string unitId) { this.unitId = unitId; }
 
@@ -36,8 +34,6 @@ namespace GoogleMobileAds.Api
             loaded = true;
             if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
         }
-
-        public bool IsLoaded() { return loaded; }
 
         public void Show()
         {
