@@ -135,4 +135,11 @@ public class GameSession
 
     public void RunTo(float z) { WaitFor(() => Z >= z, 2000); }
     public bool Dead { get { return UIController.Instance.CurrentType == UIController.UIType.DeathScreen; } }
+
+    // Barriers on every part: the runner crashes until the death screen
+    public bool RunToDeath()
+    {
+        Only("Barrier");
+        return WaitFor(() => Dead, 4000);
+    }
 }

@@ -44,8 +44,7 @@ public class JobTests
     {
         var game = new GameSession();
         game.StartRun();
-        game.Only("Barrier");
-        Assert.True(game.WaitFor(() => game.Dead, 2000));
+        Assert.True(game.RunToDeath());
         int distance = Mathf.FloorToInt(StatsController.Instance.Distance);
         game.TapOn("menu");
         game.Frames(2);
@@ -156,8 +155,7 @@ public class JobTests
         game.Swipe("up");
         Assert.Equal(GameSession.Person.movingUpAltitude, GameSession.Person.Person.localPosition.y);
 
-        game.Only("Barrier");
-        Assert.True(game.WaitFor(() => game.Dead, 2000));
+        Assert.True(game.RunToDeath());
         Assert.True(game.Shows("restart"));
         game.TapOn("restart");
         Assert.False(game.Dead);
@@ -235,13 +233,6 @@ public class ServiceJobTests
         }
     }
 
-    private static void Dies(GameSession game)
-    {
-        game.StartRun();
-        game.Only("Barrier");
-        Assert.True(game.WaitFor(() => game.Dead, 2000));
-    }
-
     [Fact]
     public void AchievementsAreReachedInPlayAndRetriedAtStart()
     {
@@ -265,10 +256,20 @@ public class ServiceJobTests
         try
         {
             var game = new GameSession(() => PlayerPrefs.SetString("UserName", "Asha"), server.Urls.First());
-            Dies(game);
-            var board = new Board();
-            ScoreManager.getInstance().StartCoroutine(ScoreManager.getInstance().GetLeaderBoardScores(2, board));
-            Assert.True(game.WaitInRealTime(() => board.Result != null));
+            game.StartRun();
+            Assert.True(game.RunToDeath());
+            // The score is posted in the background: ask again until the list holds it
+            Board board = null;
+            Assert.True(game.WaitInRealTime(() =>
+            {
+                if (board != null && board.Result == 0 && board.Scores.Count > 0) return true;
+                if (board == null || board.Result != null)
+                {
+                    board = new Board();
+                    ScoreManager.getInstance().StartCoroutine(ScoreManager.getInstance().GetLeaderBoardScores(2, board));
+                }
+                return false;
+            }));
 
             Assert.Equal(0, board.Result);
             var item = (ScoreManager.ScoreItem)board.Scores[0];
@@ -287,7 +288,8 @@ public class ServiceJobTests
         try
         {
             var game = new GameSession(null, server.Urls.First());
-            Dies(game);
+            game.StartRun();
+            Assert.True(game.RunToDeath());
             Assert.True(game.WaitInRealTime(() => Host.Find<AdsImage>().guiTexture.texture != null));
             Assert.Equal(320, Host.Find<AdsImage>().guiTexture.texture.width);
             game.Tap(240, 400);

@@ -65,8 +65,7 @@ public class RunRuleTests
     {
         var game = new GameSession(() => PlayerPrefs.SetInt("PlayerVehicle", (int)PersonController.PlayerVehicle.StolenCape));
         game.StartRun();
-        game.Only("Barrier");
-        Assert.True(game.WaitFor(() => game.Dead, 4000));
+        Assert.True(game.RunToDeath());
         Assert.Equal(3, game.Crashes);
     }
 
@@ -173,8 +172,7 @@ public class ServerRuleTests
     {
         var game = new GameSession();
         game.StartRun();
-        game.Only("Barrier");
-        Assert.True(game.WaitFor(() => game.Dead, 2000));
+        Assert.True(game.RunToDeath());
         Assert.True(game.WaitInRealTime(() => FullAdsController.getInstance()._state == FullAdsController.State.EIdle));
         Assert.Null(Host.Find<AdsImage>());
 
