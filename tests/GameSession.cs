@@ -143,3 +143,16 @@ public class GameSession
         return WaitFor(() => Dead, 4000);
     }
 }
+
+// The leaderboard's observer, as the game's caller of GetLeaderBoardScores hands one in
+public class Board : ScoreManager.ScoreManagerInterface
+{
+    public int? Result;
+    public System.Collections.ArrayList Scores;
+    public string Position, Total;
+
+    public void LBResponseReceived(int result, System.Collections.ArrayList scores, string position, string total, string userScore)
+    {
+        Result = result; Scores = scores; Position = position; Total = total;
+    }
+}

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -221,18 +220,6 @@ public class JobTests
 
 public class ServiceJobTests
 {
-    private class Board : ScoreManager.ScoreManagerInterface
-    {
-        public int? Result;
-        public ArrayList Scores;
-        public string Position, Total;
-
-        public void LBResponseReceived(int result, ArrayList scores, string position, string total, string userScore)
-        {
-            Result = result; Scores = scores; Position = position; Total = total;
-        }
-    }
-
     [Fact]
     public void AchievementsAreReachedInPlayAndRetriedAtStart()
     {

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -161,12 +160,6 @@ public class RunRuleTests
 
 public class ServerRuleTests
 {
-    private class Board : ScoreManager.ScoreManagerInterface
-    {
-        public int? Result;
-        public void LBResponseReceived(int result, ArrayList scores, string position, string total, string userScore) { Result = result; }
-    }
-
     [Fact]
     public void WithoutServerTheAdIsDroppedAndTheLeaderboardReportsFailure()
     {

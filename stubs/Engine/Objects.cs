@@ -69,7 +69,7 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map)
         {
-            var go = new GameObject(source.name, false);
+            var go = new GameObject(source.name);
             go.activeSelfValue = source.activeSelfValue;
             map[source] = go;
             map[source.transform] = go.transform;
@@ -175,9 +175,7 @@ namespace UnityEngine
         internal int scene;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-
-        internal GameObject(string name, bool addTransform)
+        public GameObject(string name)
         {
             this.name = name;
             scene = Host.loadingScene;
