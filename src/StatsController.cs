@@ -126,21 +126,8 @@ public class StatsController : MonoBehaviour
         PlayerPrefs.SetInt(TotalDistanceKey, TotalDistance + distance);
         PlayerPrefs.SetInt(TotalBottlesKey, TotalBottles + BottlesCount);
 
-        for (int i = 0; i != ScoreThresholds.Length; i++)
-        {
-            if (Score >= ScoreThresholds[i])
-            {
-                AchievementsController.ReportAchievement(ScoreAchievements[i]);
-            }
-        }
-
-        for (int i = 0; i != BottlesThresholds.Length; i++)
-        {
-            if (BottlesCount >= BottlesThresholds[i])
-            {
-                AchievementsController.ReportAchievement(BottlesAchievements[i]);
-            }
-        }
+        ReportReached(Score, ScoreThresholds, ScoreAchievements);
+        ReportReached(BottlesCount, BottlesThresholds, BottlesAchievements);
 
         if (distance >= 1000)
         {
@@ -153,6 +140,17 @@ public class StatsController : MonoBehaviour
         }
 
         ScoreManager.getInstance().SaveScore(Score, (int)GameController.Instance.Mode);
+    }
+
+    private static void ReportReached(int value, int[] thresholds, string[] achievementIds)
+    {
+        for (int i = 0; i != thresholds.Length; i++)
+        {
+            if (value >= thresholds[i])
+            {
+                AchievementsController.ReportAchievement(achievementIds[i]);
+            }
+        }
     }
 
     public void PowerUpCollected(PowerUp.PowerUpType type)
