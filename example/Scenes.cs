@@ -265,8 +265,13 @@ public static class Scenes
         holder.transform.parent = arc.transform;
         for (int i = 1; i <= 3; i++)
         {
-            new GameObject("box" + i).transform.parent = holder.transform;
-            new GameObject("plane0" + i).transform.parent = holder.transform;
+            foreach (string model in new[] { "box", "plane0" })
+            {
+                var part = new GameObject(model + i).transform;
+                part.parent = holder.transform;
+                // Stripe i - 2, at the person's stripeWidth (3)
+                part.localPosition = new Vector3((i - 2) * 3f, 0, 0);
+            }
         }
         hindrances.obstacles.Add(arc);
         hindrances.obstacles.Add(Dragon("Dragon", global::Obstacle.ObstacleType.Dragon, 0));

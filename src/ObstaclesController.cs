@@ -76,7 +76,8 @@ public class ObstaclesController : MonoBehaviour
             var plan = new PlannedObstacle
             {
                 prefab = chosen,
-                stripe = Random.Range(-1, 2),
+                // An obstacle across all stripes spans the road
+                stripe = chosen.Width == Obstacle.ObstacleWidth.AllStripes ? 0 : Random.Range(-1, 2),
                 height = chosen.AvoidWay == Obstacle.ObstacleAvoidWay.Down ? 1f : 0f,
                 freeStripes = new List<int>()
             };

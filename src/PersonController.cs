@@ -132,7 +132,7 @@ public class PersonController : MonoBehaviour
 
     private void Update()
     {
-        if (!isRunning)
+        if (!isRunning || GameController.IsPaused)
         {
             return;
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class TerrainController : MonoBehaviour
@@ -65,7 +66,8 @@ public class TerrainController : MonoBehaviour
             return;
         }
 
-        foreach (Transform child in first.transform)
+        // A copy of the children: re-parenting takes each out of the live list
+        foreach (Transform child in first.transform.Cast<Transform>().ToList())
         {
             child.gameObject.SetActive(false);
             child.parent = ObjectsPool.Instance.transform;

@@ -148,6 +148,10 @@ public class JobTests
         Assert.True(StatsController.Instance.BottlesCount >= 3);
         var pitches = Host.TakeSounds().Where(s => s.StartsWith("gem")).Select(s => s.Split(' ').Last()).ToList();
         Assert.Equal(new[] { "1", "1.1", "1.2" }, pitches.Take(3));
+        // Recycled parts hold only what their new index got: one obstacle and two buildings at most
+        game.RunTo(400);
+        Assert.All(TerrainController.Instance.Parts.Select(part => part.transform.Cast<Transform>().ToList()), held =>
+            Assert.True(held.Count(t => t.GetComponent<Obstacle>() != null) <= 1 && held.Count(t => t.GetComponent<Building>() != null) <= 2));
 
         game.Swipe("left");
         Assert.Equal(-1, GameSession.Stripe);
@@ -169,8 +173,10 @@ public class JobTests
         game.Frames(60);
         game.TapOn("pause");
         float z = GameSession.Z;
+        game.Swipe("left");
         game.Frames(20);
         Assert.Equal(z, GameSession.Z);
+        Assert.Equal(0, GameSession.Person.transform.position.x);
 
         game.TapOn("resume");
         Assert.True(game.Shows("pause"));

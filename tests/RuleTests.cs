@@ -87,8 +87,10 @@ public class RunRuleTests
 
         game.Only("Arc");
         Obstacle arc = GameSession.Ahead("Arc").First();
-        Assert.False(arc.transform.Find("ModelHolder/box" + (arc.FreeStripes[0] + 2)).gameObject.activeSelf);
+        Transform gap = arc.transform.Find("ModelHolder/box" + (arc.FreeStripes[0] + 2));
+        Assert.False(gap.gameObject.activeSelf);
         game.GoTo(arc.FreeStripes[0]);
+        Assert.Equal(gap.position.x, GameSession.Person.transform.position.x);
         game.Pass("Arc");
         Assert.Equal(2, game.Crashes);
         game.GoTo(GameSession.Ahead("Arc").First().FreeStripes[0] == 0 ? 1 : 0);

@@ -294,7 +294,8 @@ namespace UnityEngine
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public IEnumerator GetEnumerator() { return children.Where(c => !c.destroyed).ToList().GetEnumerator(); }
+        // As Unity's: walks the live children by index, so re-parenting during the walk skips the next child
+        public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 
         internal IEnumerable<Transform> Subtree()
         {
