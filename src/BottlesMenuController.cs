@@ -156,8 +156,12 @@ public class BottlesMenuController : MonoBehaviour
 		Billing.Purchase(prod_id, delegate
 		{
 			foreach (BottlesButton button in BottlesButton.Instance.Buttons)
+			{
 				if (button.InAppPurchaseId == prod_id)
+				{
 					AddBottlesToTotalBottlesCount(button.BottlesCount);
+				}
+			}
 		});
 	}
 

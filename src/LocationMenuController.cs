@@ -108,7 +108,9 @@ public class LocationMenuController : MonoBehaviour {
 				}
 			}
 			if (GetLocked(i))
+			{
 				GUI.DrawTexture(lockedRect, lockTexture);
+			}
 			GUI.EndGroup();
 		}
 	}

@@ -11,14 +11,10 @@ public class Motion : MonoBehaviour
     public delegate void MotionEventHandler(Motion motion);
     public event MotionEventHandler OnEnd;
 
-    public MotionType motionType;
-    public BehaviourType behaviourType;
-    public FunctionType functionType;
     public float time;
     public float delay;
     public Vector3 from;
     public Vector3 to;
-    public bool loop;
     public bool destroyOnEnd;
 
     private float startTime;
@@ -32,14 +28,10 @@ public class Motion : MonoBehaviour
     public static Motion AddMotion(GameObject gObj, MotionType motionType, BehaviourType behaviourType, FunctionType functionType, float time, float delay, Vector3 from, Vector3 to, bool loop, bool destroyOnEnd)
     {
         Motion motion = gObj.AddComponent<Motion>();
-        motion.motionType = motionType;
-        motion.behaviourType = behaviourType;
-        motion.functionType = functionType;
         motion.time = time;
         motion.delay = delay;
         motion.from = from;
         motion.to = to;
-        motion.loop = loop;
         motion.destroyOnEnd = destroyOnEnd;
         motion.startTime = Time.realtimeSinceStartup;
         motion.AbstractVector = from;
@@ -62,12 +54,6 @@ public class Motion : MonoBehaviour
 
         if (fraction < 1f)
         {
-            return;
-        }
-
-        if (loop)
-        {
-            startTime = Time.realtimeSinceStartup;
             return;
         }
 

@@ -17,11 +17,7 @@ public class UIController : MonoBehaviour
     public Texture2D restartTexture;
     public Texture2D menuTexture;
 
-    public UIType CurrentType
-    {
-        get;
-        private set;
-    }
+    private UIType currentType;
 
     private void Awake()
     {
@@ -30,7 +26,7 @@ public class UIController : MonoBehaviour
 
     public void SetUiType(UIType type)
     {
-        CurrentType = type;
+        currentType = type;
     }
 
     private static void CloseDialog()
@@ -44,7 +40,7 @@ public class UIController : MonoBehaviour
         MainMenuController.AutoResize(480, 800);
         GUI.skin = inGameSkin;
 
-        switch (CurrentType)
+        switch (currentType)
         {
             case UIType.InGame:
                 if (AudioController.ButtonSound(new Rect(400, 10, 70, 70), pauseTexture))

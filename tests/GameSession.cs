@@ -134,7 +134,7 @@ public class GameSession
     }
 
     public void RunTo(float z) { WaitFor(() => Z >= z, 2000); }
-    public bool Dead { get { return UIController.Instance.CurrentType == UIController.UIType.DeathScreen; } }
+    public bool Dead { get { return Shows("restart"); } }
 
     // Barriers on every part: the runner crashes until the death screen
     public bool RunToDeath()

@@ -324,8 +324,8 @@ public class ServiceJobTests
     {
         var game = new GameSession();
         game.StartRun();
-        game.Frames(50);
-        GameController.Instance.interstitial.Show();
+        game.Only("Barrier");
+        Assert.True(game.WaitFor(() => game.Crashes == 1, 2000));
         Assert.True(game.Logged("interstitial shows"));
         Assert.True(game.WaitFor(() => game.Dead, 100));
     }

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperRight, MiddleLeft, MiddleCenter, MiddleRight }
 
     public class Font : Object { }
     public class AudioClip : Object { }
@@ -22,7 +22,7 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
-        // Size from a PNG's or JPEG's header; what cannot be decoded is 8 x 8, as Unity shows it.
+        // Size from a PNG's header; what cannot be decoded is 8 x 8, as Unity shows it.
         public static Texture2D FromBytes(string name, byte[] b)
         {
             var t = new Texture2D(8, 8) { name = name };
@@ -30,21 +30,6 @@ namespace UnityEngine
             {
                 t.width = (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19];
                 t.height = (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23];
-            }
-            else if (b.Length > 4 && b[0] == 0xFF && b[1] == 0xD8)
-            {
-                for (int i = 2; i + 8 < b.Length;)
-                {
-                    if (b[i] != 0xFF) break;
-                    int marker = b[i + 1], length = (b[i + 2] << 8) | b[i + 3];
-                    if (marker >= 0xC0 && marker <= 0xC3)
-                    {
-                        t.height = (b[i + 5] << 8) | b[i + 6];
-                        t.width = (b[i + 7] << 8) | b[i + 8];
-                        break;
-                    }
-                    i += 2 + length;
-                }
             }
             return t;
         }
@@ -58,7 +43,7 @@ namespace UnityEngine
 
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int top;
     }
 
     public class GUIStyleState
@@ -82,7 +67,7 @@ namespace UnityEngine
         {
             font = other.font; fontSize = other.fontSize; alignment = other.alignment;
             normal = new GUIStyleState { background = other.normal.background, textColor = other.normal.textColor };
-            padding = new RectOffset { left = other.padding.left, right = other.padding.right, top = other.padding.top, bottom = other.padding.bottom };
+            padding = new RectOffset { top = other.padding.top };
             fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
         }
 
@@ -109,11 +94,10 @@ namespace UnityEngine
         public static Matrix4x4 matrix { get; set; }
         public static Color color { get; set; }
         public static int depth { get; set; }
-        public static bool enabled { get; set; }
 
         internal static void BeginOnGUI()
         {
-            skin = defaultSkin; matrix = Matrix4x4.identity; color = Color.white; depth = 0; enabled = true;
+            skin = defaultSkin; matrix = Matrix4x4.identity; color = Color.white; depth = 0;
             clips.Clear();
         }
 
@@ -141,7 +125,7 @@ namespace UnityEngine
 
         private static bool Clicked(Rect visible)
         {
-            if (click == null || !enabled || !visible.Contains(click.Value)) return false;
+            if (click == null || !visible.Contains(click.Value)) return false;
             click = null;
             return true;
         }
@@ -186,9 +170,7 @@ namespace UnityEngine
         public static void EndScrollView() { EndGroup(); }
     }
 
-    public class GUIElement : Behaviour { }
-
-    public class GUIText : GUIElement
+    public class GUIText : Behaviour
     {
         public string text;
         public Font font;
@@ -197,11 +179,10 @@ namespace UnityEngine
         public Material material = new Material();
     }
 
-    public class GUITexture : GUIElement
+    public class GUITexture : Behaviour
     {
         public Texture texture;
         public Rect pixelInset;
-        public Color color = Color.white;
 
         internal bool Visible { get { return texture != null && enabled; } }
 

@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     public enum Space { World, Self }
 
     public class Object
@@ -26,7 +25,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public override string ToString() { return name; }
 
         public static void Destroy(Object obj) { if (!(obj is null)) Host.destroyQueue.Add(obj); }
         public static void DontDestroyOnLoad(Object obj)
@@ -138,7 +136,7 @@ namespace UnityEngine
     {
         public static bool IsSerialized(FieldInfo f)
         {
-            return !f.IsStatic && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+            return !f.IsStatic && !f.IsNotSerialized && f.IsPublic
                 && !typeof(Delegate).IsAssignableFrom(f.FieldType);
         }
 
@@ -172,20 +170,16 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
         internal bool keepOnLoad;
-        internal int scene;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
-            scene = Host.loadingScene;
             Host.objects.Add(this);
             var t = new Transform { gameObject = this };
             components.Add(t);
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfValue; } }
 
         public bool activeInHierarchy
@@ -193,7 +187,7 @@ namespace UnityEngine
             get { return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        public bool active { set { SetActive(value); } }
 
         public void SetActive(bool value)
         {
@@ -236,10 +230,8 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } internal set { owner = value; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public Transform transform { get { return owner.transform; } }
-        public Renderer renderer { get { return owner.renderer; } }
         public GUITexture guiTexture { get { return owner.guiTexture; } }
         public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
     }
 
@@ -361,9 +353,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

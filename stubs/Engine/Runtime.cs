@@ -9,8 +9,8 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, Q, H, S }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Escape, Q, H, S }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
     public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, LinuxPlayer }
 
     public static class Time
@@ -157,8 +157,8 @@ namespace UnityEngine
 
         private class Achievement : IAchievement
         {
-            public string id { get; set; }
-            public double percentCompleted { get; set; }
+            public string id { set { } }
+            public double percentCompleted { set { } }
             public void ReportProgress(Action<bool> callback) { callback(false); }
         }
     }
@@ -168,8 +168,8 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface IAchievement
     {
-        string id { get; set; }
-        double percentCompleted { get; set; }
+        string id { set; }
+        double percentCompleted { set; }
         void ReportProgress(System.Action<bool> callback);
     }
 }

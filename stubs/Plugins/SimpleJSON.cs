@@ -46,7 +46,6 @@ namespace SimpleJSON
         public static implicit operator string(JSONNode n) { return n == null ? null : n.Value; }
 
         public string ToString(string prefix) { return node == null ? "null" : prefix + node.ToJsonString(new JsonSerializerOptions { WriteIndented = true }); }
-        public override string ToString() { return node == null ? "null" : node.ToJsonString(); }
     }
 
     public class JSONArray : JSONNode

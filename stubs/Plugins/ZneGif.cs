@@ -20,7 +20,6 @@ public class zneGifClip
 public class zneGifComponent : MonoBehaviour
 {
     public zneGifClip _clip;
-    public bool IsPlaying { get; private set; }
 
     public void LoadGifClipByStream(Stream stream)
     {
@@ -30,8 +29,8 @@ public class zneGifComponent : MonoBehaviour
         Debug.Log("gif loaded" + (_clip.HasError() ? " with error" : ""));
     }
 
-    public void Play() { IsPlaying = true; }
-    public void Pause() { IsPlaying = false; }
+    public void Play() { }
+    public void Pause() { }
 }
 
 public class zneGifAnimation : MonoBehaviour { }

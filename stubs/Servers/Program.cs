@@ -26,7 +26,8 @@ public static class ServerProgram
         WebApplication app = WebApplication.CreateBuilder(args).Build();
         string adsFolder = Path.Combine(AppContext.BaseDirectory, "ads");
         string[] images = Directory.GetFiles(adsFolder).Select(Path.GetFileName).OrderBy(name => name).ToArray();
-        var scores = new Dictionary<string, ScoreEntry>();
+        // A user's best score on each level
+        var scores = new Dictionary<(string, int), ScoreEntry>();
         var adsServed = new Dictionary<string, int>();
 
         // Each ad request takes the next image for its kind of ad (banner or full screen), so a PNG and a GIF are served in turn
@@ -52,27 +53,26 @@ public static class ServerProgram
             ? Results.File(File.ReadAllBytes(Path.Combine(adsFolder, file)), file.EndsWith(".gif") ? "image/gif" : "image/png")
             : Results.NotFound());
         app.MapGet("/beacon", () => Results.Ok());
-        app.MapGet("/click", () => Results.Text("ad clicked"));
 
         app.MapGet("/smleaderboardv2/SaveScore", (string name, int score, int level, string userId) =>
         {
             lock (scores)
             {
                 ScoreEntry entry;
-                if (!scores.TryGetValue(userId, out entry) || entry.score < score)
-                    scores[userId] = new ScoreEntry { name = name, score = score, level = level, userId = userId };
+                if (!scores.TryGetValue((userId, level), out entry) || entry.score < score)
+                    scores[(userId, level)] = new ScoreEntry { name = name, score = score, level = level, userId = userId };
             }
             return Results.Text("OK");
         });
-        app.MapGet("/smleaderboardv2/GetScore", (string userId) =>
+        app.MapGet("/smleaderboardv2/GetScore", (string userId, int level, int limit) =>
         {
             lock (scores)
             {
-                var best = scores.Values.OrderByDescending(entry => entry.score).ToList();
+                var best = scores.Values.Where(entry => entry.level == level).OrderByDescending(entry => entry.score).ToList();
                 int position = best.FindIndex(entry => entry.userId == userId);
                 return Results.Json(new Dictionary<string, object>
                 {
-                    ["score"] = best.Select(entry => new Dictionary<string, object>
+                    ["score"] = best.Take(limit).Select(entry => new Dictionary<string, object>
                         { ["name"] = entry.name, ["score"] = entry.score, ["level"] = entry.level, ["countryName"] = "N/A" }),
                     ["user-position"] = position < 0 ? "" : (position + 1).ToString(),
                     ["totalUsers"] = best.Count.ToString(),
