@@ -10,6 +10,7 @@ using UnityEngine;
 public static class Program
 {
     private const float FrameTime = 1f / 40f;
+    private const string Usage = "commands: frames N, tap X Y, swipe left|right|up|down, key NAME, screen, objects, quit";
 
     public static void Main()
     {
@@ -23,16 +24,24 @@ public static class Program
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
             Console.WriteLine("> " + line.Trim());
-            switch (words[0])
+            try
             {
-                case "frames": Run(int.Parse(words[1])); break;
-                case "tap": Host.Tap(Number(words[1]), Number(words[2])); RunInput(); break;
-                case "swipe": Host.Swipe(words[1]); RunInput(); break;
-                case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); RunInput(); break;
-                case "screen": PrintScreen(); break;
-                case "objects": PrintObjects(); break;
-                case "quit": return;
-                default: Console.WriteLine("commands: frames N, tap X Y, swipe left|right|up|down, key NAME, screen, objects, quit"); break;
+                switch (words[0])
+                {
+                    case "frames": Run(int.Parse(words[1])); break;
+                    case "tap": Host.Tap(Number(words[1]), Number(words[2])); RunInput(); break;
+                    case "swipe": Host.Swipe(words[1]); RunInput(); break;
+                    case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); RunInput(); break;
+                    case "screen": PrintScreen(); break;
+                    case "objects": PrintObjects(); break;
+                    case "quit": return;
+                    default: Console.WriteLine(Usage); break;
+                }
+            }
+            // A missing or malformed argument, or an unknown key name
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is OverflowException || e is ArgumentException)
+            {
+                Console.WriteLine("bad command: " + e.Message + " (" + Usage + ")");
             }
         }
     }
@@ -42,7 +51,7 @@ public static class Program
     // Frames paced in real time, as the resume countdown reads the clock
     private static void Run(int count)
     {
-        for (int i = 0; i != count; i++)
+        for (int i = 0; i < count; i++)
         {
             var watch = Stopwatch.StartNew();
             Host.Frame(FrameTime);

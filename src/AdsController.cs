@@ -60,6 +60,7 @@ public class AdsController : MonoBehaviour, FullAdsInterface
 		interstitial = new InterstitialAd(test);
 		
 		AdRequest request = new AdRequest.Builder().AddTestDevice("YOUR_TEST_DEVICE_ID").Build();  
+		interstitial.OnAdLoaded += HandleOnAdLoadedInterStitial;
 		interstitial.OnAdOpening += HandleOnAdOpenedInterStitial;
 		// Load the interstitial with the request.
 		interstitial.LoadAd(request);

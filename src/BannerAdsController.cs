@@ -54,6 +54,7 @@ public class BannerAdsController : MonoBehaviour {
         if(_timer >= refreshTime)
         {
             _timer = _timer - refreshTime;
+            StopAllCoroutines();
             StartCoroutine(FetchAds());
         }
 
@@ -106,8 +107,6 @@ public class BannerAdsController : MonoBehaviour {
 				if(userAgent == null || userAgent == "none" || userAgent.Length <= 0)
 				{
 					userAgent = "Mozilla/5.0 (Linux; U; Android 4.1.2; en-gb; GT-I8262 Build/JZO54K) AppleWebKit/534.30 (KHTML, like Gecko) Version/4.0 Mobile Safari/534.30";
-					userAgent = WWW.EscapeURL(userAgent);
-					fetchAdsUrl += "&UserAgentSM=" + userAgent;
 				}
 			}
 			if(userAgent != null && userAgent != "none" && userAgent.Length > 0)

@@ -297,7 +297,7 @@ public class BuildingsController : MonoBehaviour
             mountainsSequence.Add(2);
             length++;
 
-            if (count < 3) continue;
+            if (count < 4) continue;
 
             // flip
 
@@ -305,16 +305,16 @@ public class BuildingsController : MonoBehaviour
 
             for (int i = 0; i != ((interval % 2 == 0) ? interval : interval + 1); i++)
             {
-                mountainsSequence.Add((i % 2 == 0 && count < 4) ? 3 : 4);
+                mountainsSequence.Add((i % 2 == 0 || count < 5) ? 3 : 4);
                 length++;
             }
 
-            if (count < 5) continue;
+            if (count < 6) continue;
 
             mountainsSequence.Add(5);
             length++;
 
-            if (count < 6) continue;
+            if (count < 7) continue;
 
             // turn right
 
@@ -322,11 +322,11 @@ public class BuildingsController : MonoBehaviour
 
             for (int i = 0; i != ((interval % 2 == 0) ? interval : interval + 1); i++)
             {
-                mountainsSequence.Add((i % 2 == 0 && count < 7) ? 6 : 7);
+                mountainsSequence.Add((i % 2 == 0 || count < 8) ? 6 : 7);
                 length++;
             }
 
-            if (count < 8) continue;
+            if (count < 9) continue;
 
             mountainsSequence.Add(8);
             length++;

@@ -90,8 +90,6 @@ public class FullAdsController : MonoBehaviour {
 				if(userAgent == null || userAgent == "none" )
 				{
 					userAgent = "Mozilla/5.0 (Linux; U; Android 4.1.2; en-gb; GT-I8262 Build/JZO54K) AppleWebKit/534.30 (KHTML, like Gecko) Version/4.0 Mobile Safari/534.30";
-					userAgent = WWW.EscapeURL(userAgent);
-					fetchAdsUrl += "&UserAgentSM=" + userAgent;
 				}
 			}
 			if(userAgent != null && userAgent != "none" && userAgent.Length > 0)
@@ -178,6 +176,13 @@ public class FullAdsController : MonoBehaviour {
         }
         www = new WWW(imageURL);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            _state = State.EIdle;
+            if(Observer != null)
+                Observer.FullAdsErrorReceived(-1);
+            yield break;
+        }
       
         _state = State.EReady;
         if(Observer != null)

@@ -15,7 +15,7 @@ public class FullScreenAdsRenderer :MonoBehaviour  {
 	// Update is called once per frame
 	void Update ()
 	{
-		if(_gifComponent._clip != null && isGif)
+		if(_gifComponent != null && _gifComponent._clip != null && isGif)
 		{
 			if(_gifComponent._clip.HasError())
             {

@@ -271,6 +271,8 @@ public class GameController : MonoBehaviour
 
     public static void DeathScreen(float time)
     {
+        // One death screen at a time: the interstitial's opening comes right after game over scheduled one
+        Instance.StopAllCoroutines();
         Instance.StartCoroutine(Instance.DeathScreenAfterTime(time));
     }
 

@@ -7,8 +7,8 @@ public class LocationMenuController : MonoBehaviour {
 	public static InterstitialAd interstitial;
 	public List<Texture2D> locationsTextures;
 	public List<GUIStyle> locationStyle;
-	private int screenW = Screen.width;
-	private int screenH = Screen.height;
+	private int screenW;
+	private int screenH;
 	private int paddingX;
 	public Vector2 locationsSize;
 	public Rect locationsPadding;
@@ -33,6 +33,8 @@ public class LocationMenuController : MonoBehaviour {
 	private Vector2 stPos;
 	private void Start()
 	{
+		screenW = Screen.width;
+		screenH = Screen.height;
 		currentLocation = 0;
 		moving = false;
 		stPos = startPosition;

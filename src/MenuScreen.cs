@@ -176,7 +176,7 @@ public class MenuScreen : MonoBehaviour
 
         var valueStyle = new GUIStyle
         {
-            font = fontLeft,
+            font = fontRight,
             alignment = TextAnchor.MiddleLeft,
             normal = { textColor = new Color(0, 1, 1) }
         };

@@ -90,7 +90,7 @@ public class ScoreManager : MonoBehaviour
 		tempGetTmep +="&order1=ASC";
 		tempGetTmep +="&duration=0&";
 		tempGetTmep +="leaderBordType=2&";
-		tempGetTmep +="&level="+Application.loadedLevel+"&";
+		tempGetTmep +="&level="+Level+"&";
 		tempGetTmep +="&totalUsers=&";
 		tempGetTmep +="&TS="+DateTime.Now.Ticks;
 
@@ -155,7 +155,7 @@ public class ScoreManager : MonoBehaviour
 		tempGetTmep +="smAppId=YOUR_APP_ID&";
 		tempGetTmep +="userIdType=0&";
 		tempGetTmep +="userId="+ SystemInfo.deviceUniqueIdentifier +"&";
-		tempGetTmep +="&level="+Application.loadedLevel+"&";
+		tempGetTmep +="&level="+levelnumber+"&";
 		tempGetTmep +="deviceId=390493840939fueoiwur935&";
 		tempGetTmep +="score="+score+"&";
 		tempGetTmep +="name="+WWW.EscapeURL(name)+"&";

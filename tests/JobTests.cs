@@ -11,6 +11,8 @@ public class JobTests
     {
         var game = new GameSession();
         Assert.Equal("MenuScene", Application.loadedLevelName);
+        // The interstitial requested at boot shows once it has loaded
+        Assert.True(game.Logged("interstitial shows"));
 
         foreach (var menu in new[] { "options", "stats", "store", "play" })
         {
@@ -125,6 +127,7 @@ public class JobTests
         game.Frames(10);
         Assert.True(location.startPosition.x < x);
 
+        lock (game.Log) game.Log.Clear();
         game.Tap(240, 640);
         Assert.True(game.Logged("interstitial shows"));
         Assert.True(game.Shows("play"));
@@ -204,6 +207,9 @@ public class JobTests
     {
         var game = new GameSession();
         game.StartRun();
+        // A third mountain: the mountains' sequence stays within the buildings they have
+        var mountains = EnvironmentProperties.Instance.environments.First(e => e.Type == BuildingsController.Environment.EnvironmentType.Mountains);
+        mountains.buildings.Add(mountains.buildings[1]);
         game.Only();
         var seen = new List<Building.BuildingType>();
         int lastPart = -1;
@@ -221,6 +227,7 @@ public class JobTests
         Assert.Equal(Building.BuildingType.Active, seen[0]);
         Assert.NotEqual(Building.BuildingType.Active, seen[1]);
         Assert.Equal(Building.BuildingType.Active, seen[2]);
+        Assert.False(game.Logged("exception"));
     }
 }
 
@@ -259,7 +266,7 @@ public class ServiceJobTests
                 if (board == null || board.Result != null)
                 {
                     board = new Board();
-                    ScoreManager.getInstance().StartCoroutine(ScoreManager.getInstance().GetLeaderBoardScores(2, board));
+                    ScoreManager.getInstance().StartCoroutine(ScoreManager.getInstance().GetLeaderBoardScores((int)GameController.GameMode.Normal, board));
                 }
                 return false;
             }));
@@ -270,6 +277,12 @@ public class ServiceJobTests
             Assert.Equal(StatsController.Instance.HighestScore.ToString(), item.score);
             Assert.Equal("1", board.Position);
             Assert.Equal("1", board.Total);
+
+            // Survival is another level: a normal game's score is not in its list
+            var survival = new Board();
+            ScoreManager.getInstance().StartCoroutine(ScoreManager.getInstance().GetLeaderBoardScores((int)GameController.GameMode.Survival, survival));
+            Assert.True(game.WaitInRealTime(() => survival.Result != null));
+            Assert.Empty(survival.Scores);
         }
         finally { server.StopAsync().Wait(); }
     }
@@ -325,6 +338,7 @@ public class ServiceJobTests
         var game = new GameSession();
         game.StartRun();
         game.Only("Barrier");
+        lock (game.Log) game.Log.Clear();
         Assert.True(game.WaitFor(() => game.Crashes == 1, 2000));
         Assert.True(game.Logged("interstitial shows"));
         Assert.True(game.WaitFor(() => game.Dead, 100));
