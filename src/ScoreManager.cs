@@ -22,8 +22,8 @@ public class ScoreManager : MonoBehaviour
 	
 	private string m_player_name=string.Empty;
 	
-	private string userpostion=string.Empty;
-	private string tottalPlayer = string.Empty;
+	private string userPosition=string.Empty;
+	private string totalPlayers = string.Empty;
 	
 	int callGetscore ;
 	int abcd;
@@ -56,11 +56,10 @@ public class ScoreManager : MonoBehaviour
 
 	public void SaveScore(float score,int level)
 	{
-		float highScin = 0.0f;
-		highScin = PlayerPrefs.GetFloat("HighScore"+level);
+		float highScore = PlayerPrefs.GetFloat("HighScore"+level);
 
 		print("save score 1");
-		if(highScin<=score)
+		if(highScore<=score)
 		{
 			print("save score 2");
 			if(PlayerPrefs.HasKey("UserName"))
@@ -81,28 +80,28 @@ public class ScoreManager : MonoBehaviour
 	{
 		observer=aObserver;
 		scoreItems.Clear();
-		string tempGetTmep = GetHighscoreUrl;
-		tempGetTmep +="limit=100&";
-		tempGetTmep +="smAppId=YOUR_APP_ID&";
-		tempGetTmep +="userId="+ SystemInfo.deviceUniqueIdentifier +"&";
-		tempGetTmep +="deviceId="+ SystemInfo.deviceUniqueIdentifier +"&";
-		tempGetTmep +="&order=DESC";
-		tempGetTmep +="&order1=ASC";
-		tempGetTmep +="&duration=0&";
-		tempGetTmep +="leaderBordType=2&";
-		tempGetTmep +="&level="+Level+"&";
-		tempGetTmep +="&totalUsers=&";
-		tempGetTmep +="&TS="+DateTime.Now.Ticks;
+		string url = GetHighscoreUrl;
+		url +="limit=100&";
+		url +="smAppId=YOUR_APP_ID&";
+		url +="userId="+ SystemInfo.deviceUniqueIdentifier +"&";
+		url +="deviceId="+ SystemInfo.deviceUniqueIdentifier +"&";
+		url +="&order=DESC";
+		url +="&order1=ASC";
+		url +="&duration=0&";
+		url +="leaderBordType=2&";
+		url +="&level="+Level+"&";
+		url +="&totalUsers=&";
+		url +="&TS="+DateTime.Now.Ticks;
 
-		Debug.Log("request "+tempGetTmep);
+		Debug.Log("request "+url);
 
-		WWW www = new WWW(tempGetTmep);
+		WWW www = new WWW(url);
 		
 		yield return www;
 		
 		if(!string.IsNullOrEmpty(www.error)) 
 		{
-			observer.LBResponseReceived((int) -1, null,null,null,null);
+			observer.LBResponseReceived(-1, null,null,null,null);
 		}
 		
 		else 
@@ -111,7 +110,7 @@ public class ScoreManager : MonoBehaviour
 			if(www.text == string.Empty)
 			{
 				Debug.Log("www test empty");
-				observer.LBResponseReceived((int) -1, null,null,null,null);
+				observer.LBResponseReceived(-1, null,null,null,null);
 			}
 			else
 			{
@@ -119,25 +118,25 @@ public class ScoreManager : MonoBehaviour
 
 				JSONNode N = JSONNode.Parse(www.text);
 				JSONArray scoreArray = N["score"].AsArray;
-				userpostion = (string) N["user-position"];
-				tottalPlayer = (string) N["totalUsers"];
+				userPosition = N["user-position"];
+				totalPlayers = N["totalUsers"];
 				if (scoreArray != null && scoreArray.Count>0)
 						{
 						int counter=0;
 						while(counter <scoreArray.Count)
 						{
-						    ScoreItem temp = new ScoreItem();
-						    JSONNode tempNode =  scoreArray[counter];
-						    temp.name = (string) tempNode["name"];
-						    temp.score = (string) tempNode["score"];
-						    temp.userLevelNum = (string) tempNode["level"];
-						    temp.country = (string) tempNode["countryName"];   
-						    scoreItems.Add(temp);
+						    ScoreItem item = new ScoreItem();
+						    JSONNode itemNode =  scoreArray[counter];
+						    item.name = itemNode["name"];
+						    item.score = itemNode["score"];
+						    item.userLevelNum = itemNode["level"];
+						    item.country = itemNode["countryName"];   
+						    scoreItems.Add(item);
 						    counter ++;
 						}
 					}
 				
-				observer.LBResponseReceived((int) 0, scoreItems,(string)N["user-position"],(string)N["totalUsers"],(string)N["user-score"]);
+				observer.LBResponseReceived(0, scoreItems,N["user-position"],N["totalUsers"],N["user-score"]);
 			}
 		}
 	}
@@ -151,28 +150,28 @@ public class ScoreManager : MonoBehaviour
 		if(highscore <= score){
 		highscore = score;
 		
-		string tempGetTmep = PostScoreUrl;
-		tempGetTmep +="smAppId=YOUR_APP_ID&";
-		tempGetTmep +="userIdType=0&";
-		tempGetTmep +="userId="+ SystemInfo.deviceUniqueIdentifier +"&";
-		tempGetTmep +="&level="+levelnumber+"&";
-		tempGetTmep +="deviceId=390493840939fueoiwur935&";
-		tempGetTmep +="score="+score+"&";
-		tempGetTmep +="name="+WWW.EscapeURL(name)+"&";
+		string url = PostScoreUrl;
+		url +="smAppId=YOUR_APP_ID&";
+		url +="userIdType=0&";
+		url +="userId="+ SystemInfo.deviceUniqueIdentifier +"&";
+		url +="&level="+levelnumber+"&";
+		url +="deviceId=390493840939fueoiwur935&";
+		url +="score="+score+"&";
+		url +="name="+WWW.EscapeURL(name)+"&";
 
-		tempGetTmep +="pId=1&";
-		tempGetTmep +="rank=0&";
-		tempGetTmep +="extra1=0&";
-		tempGetTmep +="extra2=0&";
-		tempGetTmep +="leaderBordType=2&";
-		tempGetTmep +="extraStr1=N/A&";
-		tempGetTmep +="extraStr2=N/A&";
-		tempGetTmep +="TS="+DateTime.Now.Ticks;
+		url +="pId=1&";
+		url +="rank=0&";
+		url +="extra1=0&";
+		url +="extra2=0&";
+		url +="leaderBordType=2&";
+		url +="extraStr1=N/A&";
+		url +="extraStr2=N/A&";
+		url +="TS="+DateTime.Now.Ticks;
 		
-		Debug.Log ("url "+tempGetTmep);
+		Debug.Log ("url "+url);
 		
 		
-		WWW www = new WWW(tempGetTmep);
+		WWW www = new WWW(url);
 		
 		yield return www;
 		}
