@@ -56,8 +56,8 @@ public class AdsController : MonoBehaviour, FullAdsInterface
 	}
 	
 	public void RequestInterstitial() {
-		string test = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
-		interstitial = new InterstitialAd(test);
+		string adUnitId = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
+		interstitial = new InterstitialAd(adUnitId);
 		
 		AdRequest request = new AdRequest.Builder().AddTestDevice("YOUR_TEST_DEVICE_ID").Build();  
 		interstitial.OnAdLoaded += HandleOnAdLoadedInterStitial;

@@ -16,7 +16,7 @@ public class AdsImage :MonoBehaviour  {
 				AdsController.isAdsSkipClicked = true;
 				FullAdsController.getInstance ().AdsSkipped();
 			}
-			else if (base.guiTexture.HitTest(Input.touches[0].position))
+			else if (guiTexture.HitTest(Input.touches[0].position))
 			{
 				AdsController.isAdsSkipClicked = true;
 				FullAdsController.getInstance ().FullAdsClicked();

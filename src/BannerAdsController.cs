@@ -5,7 +5,7 @@ using SimpleJSON;
 using System;
 
 public class BannerAdsController : MonoBehaviour {
-	private const string addMainUrl = "http://www.adserver.example/AdsServletMain?";
+	private const string adsMainUrl = "http://www.adserver.example/AdsServletMain?";
     public static BannerAdsInterface _observer = null;
     public int refreshTime = 60;
     public int displayTime = 45;
@@ -32,7 +32,7 @@ public class BannerAdsController : MonoBehaviour {
 
     void Start () 
     {
-		fetchAdsUrl = addMainUrl + "SMAppID=" + FullAdsController.smAppId.ToString ()
+		fetchAdsUrl = adsMainUrl + "SMAppID=" + FullAdsController.smAppId.ToString ()
 			+ "&PlatformID=" + platformId 
 				+ "&SMversion=5"
 				+ "&DeviceID=" + SystemInfo.deviceUniqueIdentifier + "&SMversion=5";

@@ -4,7 +4,7 @@ using SimpleJSON;
 using System;
 
 public class FullAdsController : MonoBehaviour {
-	private const string addMainUrl = "http://www.adserver.example/AdsServletMain?";
+	private const string adsMainUrl = "http://www.adserver.example/AdsServletMain?";
 	public  int smAppIdiPhone = -1;
 	public  int smAppIdAndroid = -1;
 	public  int smAppIdWindow = -1;
@@ -61,7 +61,7 @@ public class FullAdsController : MonoBehaviour {
     void Start () 
     {
 		_state = State.EIdle;
-		fetchAdsUrl = addMainUrl + "SMAppID=" + smAppId.ToString ()
+		fetchAdsUrl = adsMainUrl + "SMAppID=" + smAppId.ToString ()
 			+ "&PlatformID=" + platformId 
 				+ "&SMversion=5"
 				+ "&DeviceID=" + SystemInfo.deviceUniqueIdentifier + "&SMversion=5" + "&AdsType=FullAds";

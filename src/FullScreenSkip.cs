@@ -5,11 +5,10 @@ public class FullScreenSkip :MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-        Vector2 pos = new Vector2();
-        pos = Vector2.zero;
-        int ran = Random.Range(1, 5);
+        Vector2 pos = Vector2.zero;
+        int corner = Random.Range(1, 5);
 
-        switch(ran)
+        switch(corner)
         {
             case 1:
                 pos.x = Screen.width/9;
@@ -29,11 +28,11 @@ public class FullScreenSkip :MonoBehaviour
                 break;
         }
         Debug.Log("Position " + pos.ToString());
-        Rect temp = base.guiTexture.pixelInset;
-        temp.x = pos.x;
-        temp.y = pos.y;
+        Rect inset = guiTexture.pixelInset;
+        inset.x = pos.x;
+        inset.y = pos.y;
 
-        base.guiTexture.pixelInset = temp;
+        guiTexture.pixelInset = inset;
     }
     
     // Update is called once per frame
