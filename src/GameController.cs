@@ -51,7 +51,7 @@ public class GameController : MonoBehaviour
 
     private GameObject currentCharacter;
     [HideInInspector]
-    public GameObject saveCharacterString;
+    public GameObject saveCharacter;
     private Vector3 savePersonCameraPosition;
 
     public GameObject TheFatDragonAnimation;
@@ -130,28 +130,22 @@ public class GameController : MonoBehaviour
 
         ChangeCharacterOnScene(StolenCapeAnimation, true);
 
-        var personName = string.Empty;
-
         switch (PersonController.Vehicle)
         {
             case PersonController.PlayerVehicle.TheFatDragon:
                 ChangeCharacterOnScene(TheFatDragonAnimation, true);
-                personName = "TheFatDragon";
                 break;
 
             case PersonController.PlayerVehicle.HoverBoard:
                 ChangeCharacterOnScene(HoverBoardAnimation, true);
-                personName = "HoverBoard";
                 break;
 
             case PersonController.PlayerVehicle.StolenCape:
                 ChangeCharacterOnScene(StolenCapeAnimation, true);
-                personName = "StolenCape";
                 break;
 
             case PersonController.PlayerVehicle.UFOFromPluto:
                 ChangeCharacterOnScene(UFOFromPlutoAnimation, true);
-                personName = "UFOFromPluto";
                 break;
         }
     }
@@ -204,10 +198,10 @@ public class GameController : MonoBehaviour
         ChangeCharacterOnScene(person, fromWormhole, person);
     }
 
-    public void ChangeCharacterOnScene(GameObject stringPerson, bool fromWormhole, GameObject character = null)
+    public void ChangeCharacterOnScene(GameObject person, bool fromWormhole, GameObject character = null)
     {
         if (fromWormhole)
-            saveCharacterString = stringPerson;
+            saveCharacter = person;
         else
             savePersonCameraPosition = PersonController.Instance.personCamera.transform.localPosition;
 
@@ -216,9 +210,9 @@ public class GameController : MonoBehaviour
 
         if (character == null)
         {
-            currentCharacter = (GameObject)Instantiate(stringPerson,
-                                                       stringPerson.transform.position,
-                                                       stringPerson.transform.rotation);
+            currentCharacter = (GameObject)Instantiate(person,
+                                                       person.transform.position,
+                                                       person.transform.rotation);
         }
         else
         {

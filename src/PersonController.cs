@@ -294,12 +294,12 @@ public class PersonController : MonoBehaviour
                 type = PowerUp.PowerUpType.WormHole;
                 IsWormHole = true;
                 IsFlyMode = true;
-                GameController.Instance.ChangeCharacterOnScene(GameController.Instance.saveCharacterString, false, GameController.Instance.RoosterAnimation);
+                GameController.Instance.ChangeCharacterOnScene(GameController.Instance.saveCharacter, false, GameController.Instance.RoosterAnimation);
                 onEnd = delegate
                 {
                     IsWormHole = false;
                     IsFlyMode = false;
-                    GameController.Instance.ChangeCharacterOnScene(GameController.Instance.saveCharacterString, true);
+                    GameController.Instance.ChangeCharacterOnScene(GameController.Instance.saveCharacter, true);
                 };
                 break;
             case Obstacle.ObstacleType.WineBooster:
