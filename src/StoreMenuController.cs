@@ -152,7 +152,7 @@ public class StoreMenuController : MonoBehaviour
                         IsSelected = false,
                         Description = "Increase the duration of the Magnet",
                         Level = PlayerPrefs.GetInt("GoldenStaffLevel", 0),
-                        AchievementId = "in.ellavel.gangnamrun.fullyupgrademagnet",
+                        AchievementId = AchievementsController.FullyUpgradeGoldenBarId,
                         Icon = magnet
                     },
                     new StoreButton(){
@@ -166,7 +166,7 @@ public class StoreMenuController : MonoBehaviour
                         IsSelected = false,
                         Description = "Increase the duration of the Doodle Doo",
                         Level = PlayerPrefs.GetInt("WormHoleLevel", 0),
-                        AchievementId = "in.ellavel.gangnamrun.fullyupgradedoodledoo",
+                        AchievementId = AchievementsController.FullyUpgradeWormholeId,
                         Icon = doodleDoo
                     },
                     new StoreButton(){
@@ -180,7 +180,7 @@ public class StoreMenuController : MonoBehaviour
                         IsSelected = false,
                         Description = "Increase the duration of the Big Bite",
                         Level = PlayerPrefs.GetInt("WineBoosterLevel", 0),
-                        AchievementId = "in.ellavel.gangnamrun.fullyupgrade2xbigbite",
+                        AchievementId = AchievementsController.FullyUpgrade2XMegaBottleId,
                         Icon = multiplier
                     },
                     new StoreButton(){
@@ -194,7 +194,7 @@ public class StoreMenuController : MonoBehaviour
                         IsSelected = false,
                         Description = "Increase the duration of the Shield",
                         Level = PlayerPrefs.GetInt("TigerClawLevel", 0),
-                       AchievementId = "in.ellavel.gangnamrun.fullyupgradeshield",
+                       AchievementId = AchievementsController.FullyUpgradeTigerClawId,
                         Icon = shield
                     },
                     new StoreButton(){
@@ -222,7 +222,7 @@ public class StoreMenuController : MonoBehaviour
                         IsSelected = PlayerPrefs.GetInt(PlayerVehicleKey, (int)PersonController.PlayerVehicle.TheFatDragon) == (int)PersonController.PlayerVehicle.HoverBoard,
                         Description = "2 Lives always when you\nupgrade to Lotus",
                         Level = -1,
-                        AchievementId = "in.ellavel.gangnamrun.unlockhoverboard",
+                        AchievementId = AchievementsController.UnlockHoverBoardId,
                         Icon = hoverBoard
                     },
                     new StoreButton(){
@@ -236,7 +236,7 @@ public class StoreMenuController : MonoBehaviour
                         IsSelected = PlayerPrefs.GetInt(PlayerVehicleKey, (int)PersonController.PlayerVehicle.TheFatDragon) == (int)PersonController.PlayerVehicle.StolenCape,
                         Description = "3 Lives always when you\nupgrade to the Vijay Rath",
                         Level = -1,
-                       AchievementId = "in.ellavel.gangnamrun.unlockstolencape",
+                       AchievementId = AchievementsController.UnlockStolenCapeId,
                         Icon = flyingCarpet
                     },
                     new StoreButton(){
@@ -250,7 +250,7 @@ public class StoreMenuController : MonoBehaviour
                         IsSelected = PlayerPrefs.GetInt(PlayerVehicleKey, (int)PersonController.PlayerVehicle.TheFatDragon) == (int)PersonController.PlayerVehicle.UFOFromPluto,
                         Description = "5 Lives always when you\nupgrade to the Pushpak",
                         Level = -1,
-                       AchievementId = "in.ellavel.gangnamrun.unlockufofrompluto",
+                       AchievementId = AchievementsController.UnlockUFOfromPlutoId,
                         Icon = spaceShip
                     },
                     new StoreButton(){
@@ -504,26 +504,13 @@ public class StoreButtonInfo : MenuListButton.ButtonInfo
         {
             case StoreMenuButtonType.PowerUp:
                 OnUpgradePowerUpButtonClicked(button);
-                var powerDict = new Dictionary<string, string>
-                {
-                    {"Power up", button.Name },
-                    { LevelPlayerPrefsPrefix, button.Level.ToString() }
-                };
                 break;
             case StoreMenuButtonType.Vehicle:
                 OnBuyVehicleButtonClicked(button);
-                var vehicleDict = new Dictionary<string, string>
-                {
-                    {"Vehicle", button.Name }
-                };
                 break;
             case StoreMenuButtonType.Location:
                 Debug.Log(nameof(StoreMenuButtonType));
                 OnBuyLocationButtonClicked(button);
-                var locationDict = new Dictionary<string, string>
-                {
-                    {"Location", button.Name }
-                };
                 break;
         }
     }
