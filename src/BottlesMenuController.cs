@@ -232,7 +232,7 @@ public class BottlesMenuController : MonoBehaviour
 		public override void DisplayButton(float padding, bool handleTap)
 		{
 			GUI.skin = MenuSkin;
-			BottlesButtonInfo info = IsChecked ? (BottlesButtonInfo)Info : (BottlesButtonInfo)Info;
+			BottlesButtonInfo info = (BottlesButtonInfo)Info;
 			
 			GUIStyle buyStyle = new GUIStyle(OptionsSkin.button);
 			buyStyle.font=ButtonNameFont;

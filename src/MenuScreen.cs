@@ -102,7 +102,7 @@ public class MenuScreen : MonoBehaviour
         {
             cloud.pos = cloud.startingPos;
             cloud.guiTexture = CreateGuiTexture("Cloud", transform, Vector3.zero, cloud.image);
-            cloud.guiTexture.transform.localScale = new Vector3(cloud.image.width * cloudsSize, cloud.image.height * cloudsSize / ((float)Screen.height / (float)Screen.width), 1);
+            cloud.guiTexture.transform.localScale = new Vector3(cloud.image.width * cloudsSize, cloud.image.height * cloudsSize / ((float)Screen.height / Screen.width), 1);
         }
 
         ResetCloudsDeltaTime();
@@ -260,8 +260,8 @@ public class MenuScreen : MonoBehaviour
                 scrollPosition += SmoothDelta / Tools.ScreenHeightCoefficient;
             }
 
-            Rect scrollViewRect1 = Tools.ScaledRect(0, 0, scrollViewRect.width, scrollHeight, true, false);
-            scrollPosition = GUI.BeginScrollView(scrollViewRectScaled, scrollPosition, scrollViewRect1, false, true);
+            Rect scrollContentRect = Tools.ScaledRect(0, 0, scrollViewRect.width, scrollHeight, true, false);
+            scrollPosition = GUI.BeginScrollView(scrollViewRectScaled, scrollPosition, scrollContentRect, false, true);
             var moveCondition =
                 Input.touchCount > 0 &&
                 (Input.touches[0].phase == TouchPhase.Ended || Input.touches[0].phase == TouchPhase.Canceled) &&

@@ -33,9 +33,9 @@ public class OptionsController : MonoBehaviour
     {
         MainMenuController.AutoResize(480, 800);
         GUI.skin = menuSkin;
-        GUIStyle gue = new GUIStyle();
-        gue.normal.background = back;
-        if (GUI.Button(new Rect(165, 660, 150, 60), "", gue))
+        GUIStyle backStyle = new GUIStyle();
+        backStyle.normal.background = back;
+        if (GUI.Button(new Rect(165, 660, 150, 60), "", backStyle))
         {
             PlayerPrefs.SetInt("Tutorial", tutorial ? 1 : 0);
             PlayerPrefs.SetInt("Camera", firstPersonCamera ? 1 : 0);
