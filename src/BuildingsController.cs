@@ -211,9 +211,7 @@ public class BuildingsController : MonoBehaviour
 
     private int SwitchEnvironment()
     {
-        var length = 0;
-
-        length = currentEnvironment.Type == Environment.EnvironmentType.Town ? 
+        var length = currentEnvironment.Type == Environment.EnvironmentType.Town ? 
             SetEnvironment(Tools.RandomBool ? Environment.EnvironmentType.RiseField : Environment.EnvironmentType.Mountains) : 
             SetEnvironment(Environment.EnvironmentType.Town);
 
@@ -233,8 +231,7 @@ public class BuildingsController : MonoBehaviour
 
     private static Vector3 GetBuildingSize(Building building)
     {
-        Vector3 size = Tools.GetScaledMeshSize(building.gameObject);
-        return size;
+        return Tools.GetScaledMeshSize(building.gameObject);
     }
 
     public static void GenerateRoadsideBuildings(Transform parent)

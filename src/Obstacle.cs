@@ -131,7 +131,6 @@ public class Obstacle : MonoBehaviour {
 	}
 
 	public void InitObstacle(object initObject) {
-		Transform objTransform = transform;
 		float x = Stripe * PersonController.Instance.stripeWidth;
 		float y = (PersonController.Instance.IsWormHole && Type == ObstacleType.Alcohol ? 0.0f : Height) * Mathf.Abs(Height > 0.0f ? PersonController.Instance.movingUpAltitude : PersonController.Instance.movingDownAltitude);
 
@@ -143,7 +142,7 @@ public class Obstacle : MonoBehaviour {
 			baseHeight = stationaryLocal.y;
 		}
 
-		objTransform.localPosition = new Vector3(x, y + baseHeight, 0.0f);
+		transform.localPosition = new Vector3(x, y + baseHeight, 0.0f);
 		transform.localRotation = Quaternion.identity;
 
 		switch (Type) {
