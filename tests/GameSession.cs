@@ -78,6 +78,7 @@ public class GameSession
     }
 
     public bool Logged(string text) { lock (Log) return Log.Any(line => line.Contains(text)); }
+    public void ClearLog() { lock (Log) Log.Clear(); }
 
     public void StartRun(string mode = "normal-mode")
     {

@@ -127,7 +127,7 @@ public class JobTests
         game.Frames(10);
         Assert.True(location.startPosition.x < x);
 
-        lock (game.Log) game.Log.Clear();
+        game.ClearLog();
         game.Tap(240, 640);
         Assert.True(game.Logged("interstitial shows"));
         Assert.True(game.Shows("play"));
@@ -338,7 +338,7 @@ public class ServiceJobTests
         var game = new GameSession();
         game.StartRun();
         game.Only("Barrier");
-        lock (game.Log) game.Log.Clear();
+        game.ClearLog();
         Assert.True(game.WaitFor(() => game.Crashes == 1, 2000));
         Assert.True(game.Logged("interstitial shows"));
         Assert.True(game.WaitFor(() => game.Dead, 100));
